@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Dal;
@@ -18,6 +19,7 @@ namespace Tests
             Free.Stop();
             BilibiliApi.Server.Start(Port);
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
+            Common.PubliConfig.HttpProt = "http"; // 替身只说 http
         }
 
         [Fact]
@@ -30,6 +32,9 @@ namespace Tests
             var Unknown = new BilibiliVideo { UPID = 9, UpImage = "old" };
             Data.GetUpImage(ref Unknown);
             Assert.Equal("old", Unknown.UpImage);
+
+            var Page = Data.ParseData("<a href=\"//space.bilibili.com/1001\"><li class=\"up-name\">测试UP主<span class=\"role\">", 170001);
+            Assert.Equal((1001, "http://i0.hdslb.com/bfs/face/1001.jpg"), (Page.UPID, Page.UpImage));
         }
 
         [Fact]
@@ -46,6 +51,9 @@ namespace Tests
         {
             var Part = Assert.Single(Data.ParseData("<html><title>av170001</title></html>", 170001).DownLoadData);
             Assert.Equal((279786, "第一话 & 开始"), (Part.Cid, Part.PName));
+
+            var Parts = Data.ParseData("<a id=\"choose_p1\">分P（1）</a><a id=\"choose_p2\">分P（2）</a>", 170001).DownLoadData;
+            Assert.Equal(new[] { 279786, 279787 }, Parts.Select(p => p.Cid));
         }
     }
 }

@@ -1,11 +1,12 @@
-// 用法: ParseVideo <保存的页面文件> <av号> [--api]
+// 用法: ParseVideo <保存的页面文件> <av号> [--api] [--http]（--http: B站地址用 http，如经由 stubs/BilibiliApi 替身）
 using System;
 using System.IO;
 using System.Linq;
 using Dal;
 
 bool ApiData = args.Contains("--api");
-string[] Values = args.Where(a => a != "--api").ToArray();
+if (args.Contains("--http")) Common.PubliConfig.HttpProt = "http";
+string[] Values = args.Where(a => !a.StartsWith("--")).ToArray();
 var Video = Data.ParseData(File.ReadAllText(Values[0]), int.Parse(Values[1]), ApiData);
 
 Console.WriteLine("Title: " + Video.Title);

@@ -1,4 +1,4 @@
-// 替身（stand-in）：代替B站的 Web API（api.bilibili.com），只回答本项目调用的几个接口，数据来自旁边的 data.json。
+// 替身（stand-in）：代替B站的 Web API（api.bilibili.com）和视频页（www.bilibili.com/video/av号/?p=分P），只回答本项目调用的几个接口，数据来自旁边的 data.json。
 // 程序通过普通的 HTTP 代理设置（http_proxy=http://127.0.0.1:端口）把请求发到这里。
 using System;
 using System.IO;
@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Web;
 
 namespace BilibiliApi
@@ -51,6 +52,7 @@ namespace BilibiliApi
             var Form = HttpUtility.ParseQueryString(new StreamReader(Request.InputStream).ReadToEnd());
             string Route = Request.HttpMethod + " " + Request.Url.AbsolutePath;
             JsonNode Json = null;
+            string Html = null;
             JsonNode Video;
             switch (Route)
             {
@@ -75,11 +77,17 @@ namespace BilibiliApi
                     Video = Find("videos", "aid", Form["cid"]);
                     if (Video != null) Json = new JsonObject { ["data"] = new JsonObject { ["cid"] = Video["cid"].DeepClone() } };
                     break;
+                default:
+                    var Page = Regex.Match(Route, @"^GET /video/av(\d+)/$");
+                    Video = Page.Success ? Find("videos", "aid", Page.Groups[1].Value) : null;
+                    var Part = Video?["pages"].AsArray().FirstOrDefault(Item => Item["page"].ToString() == (Request.QueryString["p"] ?? "1"));
+                    if (Part != null) Html = "<div class=\"bilibili-player\" cid=\"" + Part["cid"] + "\"></div>";
+                    break;
             }
-            if (Json != null)
+            if (Json != null || Html != null)
             {
-                byte[] Body = Encoding.UTF8.GetBytes(Json.ToJsonString());
-                Response.ContentType = "application/json; charset=utf-8";
+                byte[] Body = Encoding.UTF8.GetBytes(Json?.ToJsonString() ?? Html);
+                Response.ContentType = Json != null ? "application/json; charset=utf-8" : "text/html; charset=utf-8";
                 Response.OutputStream.Write(Body, 0, Body.Length);
             }
             else if (Response.StatusCode == 200)

@@ -233,7 +233,7 @@ namespace Dal
                     string tempUp = NewC.GetString(HtmlCode,"\"originalAuthor\":" , "</div>", false, 0);
                     if (tempUp == string.Empty || tempUp.Length>100) tempUp = NewC.GetString(HtmlCode, "originalAuthorhref=\"\"target=\"_blank\">", "</div>", false, 0);//用来判断是不是转载
                     VideoInfo.Up = NewC.GetString(HtmlCode,"<li class=\"up-name\">","<span class=\"role\">",false,0);
-                    try { VideoInfo.UPID = Convert.ToInt32(NewC.GetString(HtmlCode, "<li class=\"up-name\">", "<span class=\"role\">",false,0));  } catch { }
+                    try { VideoInfo.UPID = Convert.ToInt32(Regex.Match(HtmlCode, @"space\.bilibili\.com/(\d+)").Groups[1].Value);  } catch { }
                     if (VideoInfo.Up.Contains("\n")) VideoInfo.Up = "";
                     if (VideoInfo.Up == string.Empty) VideoInfo.Up = "<UP主了解不多，可以问问产品汪=_=> ";
                     try
@@ -347,7 +347,7 @@ namespace Dal
                             foreach (Match item in temp)
                             {
                                 string PartName = "";
-                                int TempCid = GetCidForHtmlCodeOrUrl(String.Format("http://www.bilibili.com/video/?p={0}", item.Groups[1].Value.ToString()),VideoInfo.Av, out PartName);
+                                int TempCid = GetCidForHtmlCodeOrUrl(String.Format("{0}://www.bilibili.com/video/av{1}/?p={2}", Common.PubliConfig.HttpProt, VideoInfo.Av, item.Groups[1].Value.ToString()),VideoInfo.Av, out PartName);
                                 CidList.Add(new BilibiliPInfo() { Av = VideoInfo.Av, Cid = TempCid, PName = PartName == "" ? NewC.ToGB2312(item.Groups[2].Value.ToString()) : PartName, Name = VideoInfo.Title, P = n++ });
                             }
                         }
