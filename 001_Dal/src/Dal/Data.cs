@@ -339,7 +339,7 @@ namespace Dal
                         {
                             string PartName = "";
                             int TempCid = GetCidForHtmlCodeOrUrl(HtmlCode, VideoInfo.Av, out PartName);
-                            CidList.Add(new BilibiliPInfo() { Av = VideoInfo.Av, Cid = TempCid, PName = PartName == "" ? "" : PartName, Name = VideoInfo.Title, P = 1 });
+                            CidList.Add(new BilibiliPInfo() { Av = VideoInfo.Av, Cid = TempCid, PName = PartName, Name = VideoInfo.Title, P = 1 });
                         }
                         else
                         {
@@ -347,8 +347,8 @@ namespace Dal
                             foreach (Match item in temp)
                             {
                                 string PartName = "";
-                                int TempCid = GetCidForHtmlCodeOrUrl(String.Format("{0}://www.bilibili.com/video/av{1}/?p={2}", Common.PubliConfig.HttpProt, VideoInfo.Av, item.Groups[1].Value.ToString()),VideoInfo.Av, out PartName);
-                                CidList.Add(new BilibiliPInfo() { Av = VideoInfo.Av, Cid = TempCid, PName = PartName == "" ? NewC.ToGB2312(item.Groups[2].Value.ToString()) : PartName, Name = VideoInfo.Title, P = n++ });
+                                int TempCid = GetCidForHtmlCodeOrUrl(String.Format("{0}://www.bilibili.com/video/av{1}/?p={2}", Common.PubliConfig.HttpProt, VideoInfo.Av, item.Groups[1].Value),VideoInfo.Av, out PartName);
+                                CidList.Add(new BilibiliPInfo() { Av = VideoInfo.Av, Cid = TempCid, PName = PartName == "" ? NewC.ToGB2312(item.Groups[2].Value) : PartName, Name = VideoInfo.Title, P = n++ });
                             }
                         }
                         return CidList;
